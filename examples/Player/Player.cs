@@ -9,7 +9,7 @@ using UnityEngine;
 /// Usage: echo "1,2 1,3 1,4 2,4 3,4" | dotnet run --project examples/Player -- 1
 /// </summary>
 public static class Player {
-	public static readonly string[] levelNames = { "Level1", "Level2" };
+	static readonly string[] levelNames = { "Level1", "Level2" };
 
 	static void Main(string[] args) {
 		GameObject manager = BuildScene();

@@ -43,10 +43,8 @@ namespace UnityEngine {
 
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
-		public bool isPlaying;
 
 		public void Play() {
-			isPlaying = true;
 			Debug.Log("sound: " + (clip == null ? "none" : clip.name));
 		}
 	}

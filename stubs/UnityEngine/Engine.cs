@@ -11,7 +11,7 @@ using System.Runtime.ExceptionServices;
 namespace UnityEngine {
 
 	public static class Engine {
-		public const float deltaTime = 0.02f;
+		const float deltaTime = 0.02f;
 		public static float time { get; private set; }
 		static List<Component> components = new List<Component>();
 		static List<KeyValuePair<float, IEnumerator>> coroutines = new List<KeyValuePair<float, IEnumerator>>();

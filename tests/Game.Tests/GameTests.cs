@@ -138,7 +138,7 @@ public class GameTests {
 		Player.Wait(0.4f);
 		Assert.True(game.levelFinishedMenu.activeSelf);
 		Assert.False(game.finishedAllLevelsMenu.activeSelf);
-		Assert.Same(game.levelFinishedAudio, manager.GetComponent<AudioSource>().clip);
+		Assert.Contains("sound: levelFinished", log.ToString());
 		Assert.Contains("ad shown", log.ToString());
 	}
 	
