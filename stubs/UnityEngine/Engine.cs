@@ -26,7 +26,7 @@ namespace UnityEngine {
 			time = 0;
 			mouseHeld = false;
 			Input.mousePosition = new Vector3();
-			Input.down = Input.up = false;
+			Input.held = false;
 			PlayerPrefs.Reload();
 		}
 
@@ -47,7 +47,7 @@ namespace UnityEngine {
 				Call(s, "Awake");
 			}
 			foreach(MonoBehaviour s in scripts) {
-				if(!s.started && s.enabled && !s.destroyed && s.gameObject.activeInHierarchy) {
+				if(!s.started && Live(s)) {
 					s.started = true;
 					Call(s, "Start");
 				}
@@ -59,7 +59,7 @@ namespace UnityEngine {
 				}
 			}
 			foreach(MonoBehaviour s in scripts) {
-				if(s.started && s.enabled && !s.destroyed && s.gameObject.activeInHierarchy) {
+				if(s.started && Live(s)) {
 					Call(s, "Update");
 				}
 			}
@@ -69,6 +69,8 @@ namespace UnityEngine {
 				Resume(c.Value);
 			}
 		}
+
+		static bool Live(MonoBehaviour s) { return s.enabled && !s.destroyed && s.gameObject.activeInHierarchy; }
 
 		internal static void StartCoroutine(IEnumerator routine) { Resume(routine); }
 
@@ -112,7 +114,7 @@ namespace UnityEngine {
 		public static readonly Camera main = new Camera();
 
 		public Ray ScreenPointToRay(Vector3 position) {
-			return new Ray { origin = new Vector3(position.x, position.y, -10), direction = new Vector3(0, 0, 1) };
+			return new Ray { origin = new Vector3(position.x, position.y, -10) };
 		}
 	}
 
@@ -153,7 +155,7 @@ namespace UnityEngine {
 		public static void Save() { File.WriteAllLines(file, Prefs.Select(p => p.Key + "=" + p.Value)); }
 
 		public static void DeleteAll() {
-			Prefs.Clear();
+			prefs = new Dictionary<string, int>();
 			File.Delete(file);
 		}
 	}
@@ -166,10 +168,7 @@ namespace UnityEngine {
 	public static class Resources {
 		public static T Load<T>(string path) where T : Object {
 			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
-			if(typeof(T) != typeof(TextAsset) || !File.Exists(file)) {
-				return null;
-			}
-			return new TextAsset { name = path, text = File.ReadAllText(file) } as T;
+			return File.Exists(file) ? new TextAsset { name = path, text = File.ReadAllText(file) } as T : null;
 		}
 	}
 

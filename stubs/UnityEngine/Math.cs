@@ -67,9 +67,9 @@ namespace UnityEngine {
 		public static readonly Color gray = new Color { r = 0.5f, g = 0.5f, b = 0.5f, a = 1 };
 	}
 
+	// Always along z (see Camera).
 	public struct Ray {
 		public Vector3 origin;
-		public Vector3 direction;
 	}
 
 	public struct RaycastHit {

@@ -34,18 +34,14 @@ namespace UnityEngine {
 			if(obj == null) {
 				return;
 			}
-			if(obj is GameObject go) {
-				foreach(Transform child in go.transform.children.ToList()) {
-					Destroy(child.gameObject);
-				}
-				foreach(Component c in go.components) {
-					c.destroyed = true;
-				}
-				go.transform.parent = null;
-			} else if(obj is Component component) {
-				component.gameObject.components.Remove(component);
+			GameObject go = (GameObject) obj;
+			foreach(Transform child in go.transform.children) {
+				Destroy(child.gameObject);
 			}
-			obj.destroyed = true;
+			foreach(Component c in go.components) {
+				c.destroyed = true;
+			}
+			go.destroyed = true;
 		}
 
 		// There is one scene in a run, so nothing is unloaded.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -60,7 +61,7 @@ public class GameTests {
 			Engine.Reset();
 			GameObject level = new GameObject(levelName);
 			level.AddComponent<LevelScript>().levelName = levelName;
-			LevelContainerScript.levelList = new System.Collections.Generic.List<GameObject> { level };
+			LevelContainerScript.levelList = new List<GameObject> { level };
 			ContainerClass.sessionStarted = true;
 			Play(1);
 			LevelContainerScript.currentLevel = 0;	//a win on no lamps moved it on
