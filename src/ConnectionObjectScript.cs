@@ -203,6 +203,7 @@ public class ConnectionObjectScript : MonoBehaviour {
 							otherConnectorObject = connectLists[i].connectedToGameObject.GetComponent<NodeScript>().connectorGameObject;
 							//make a particle effect when connected
 							makeParticle();
+							break;	//one particle, even with several partners connected
 						}
 					
 					}

@@ -90,13 +90,13 @@ public class CreateGridScript : MonoBehaviour {
 			newSquare_instance.GetComponent<NodeScript>().groupNumber = groupNumber;
 			
 			if(squareColor == 1) {	//blue C
-				newGraphics_instance.renderer.material.mainTexture = blueLampTexture;
+				newGraphics_instance.renderer.material.mainTexture = blueNodeTexture;
 			} else if(squareColor == 3) {	//red C
-				newGraphics_instance.renderer.material.mainTexture = redLampTexture;
+				newGraphics_instance.renderer.material.mainTexture = RedNodeTexture;
 			} else if(squareColor == 2) {	//green C
-				newGraphics_instance.renderer.material.mainTexture = greenLampTexture;
+				newGraphics_instance.renderer.material.mainTexture = greenNodeTexture;
 			} else if(squareColor == 4) {	//yellow C
-				newGraphics_instance.renderer.material.mainTexture = yellowLampTexture;
+				newGraphics_instance.renderer.material.mainTexture = yellowNodeTexture;
 			}
 			
 			// Any other character keeps the identity rotation from Instantiate.

@@ -129,9 +129,9 @@ public class GameManager : MonoBehaviour {
 	}
 	
     private bool CheckVictory() {
-        // An empty list counts as a win, so a level with no lamps or fuses, or one whose load
-        // failed, ends on the first frame.
-        victory = true;
+        // An empty list is no win, so a level with no lamps or fuses, or one whose load failed, never
+        // ends.
+        victory = activationObjectList.Count > 0;
 
         foreach (GameObject activationObject in activationObjectList) {
             if (activationObject.GetComponent<ConnectionObjectScript>().correctlyWired)

@@ -40,6 +40,25 @@ public class GameTests {
 		Engine.Step();	//lamps and fuses see their partners a frame later
 	}
 	
+	// A level of the test's own, the only one in the list; no file is written when text is null.
+	void PlayFile(string levelName, string text) {
+		if(text != null) {
+			File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "Resources", levelName + ".txt"), text);
+		}
+		Engine.Reset();
+		GameObject level = new GameObject(levelName);
+		level.AddComponent<LevelScript>().levelName = levelName;
+		LevelContainerScript.levelList = new List<GameObject> { level };
+		ContainerClass.sessionStarted = true;
+		Play(1);
+	}
+	
+	// Counts the live copies of the object it is put on, the original included, in each frame.
+	class Counted : MonoBehaviour {
+		public static int live;
+		void Update() { live++; }
+	}
+	
 	[Fact]
 	public void StartLevelFillsTheGridAndLinksLampsAndFuses() {
 		Play(1);
@@ -56,15 +75,8 @@ public class GameTests {
 	
 	[Fact]
 	public void MissingOrUnreadableLevelFileLinksNothingAndKeepsDraggingOff() {
-		File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "Broken.txt"), "151H 121- 5");
-		foreach(string levelName in new[] { "Missing", "Broken" }) {
-			Engine.Reset();
-			GameObject level = new GameObject(levelName);
-			level.AddComponent<LevelScript>().levelName = levelName;
-			LevelContainerScript.levelList = new List<GameObject> { level };
-			ContainerClass.sessionStarted = true;
-			Play(1);
-			LevelContainerScript.currentLevel = 0;	//a win on no lamps moved it on
+		foreach(string[] file in new[] { new[] { "Missing", null }, new[] { "Broken", "151H 121- 5" } }) {
+			PlayFile(file[0], file[1]);
 			Assert.False(manager.GetComponent<ReadTextFile>().Load());
 			Assert.False(grid.enabled);
 		}
@@ -124,6 +136,24 @@ public class GameTests {
 			Assert.False(lit.correctlyWired);
 			Assert.False(lit.ContineousParticle);
 		}
+	}
+	
+	[Fact]
+	public void LampFedByTwoFusesMakesOneParticle() {
+		string empty = "560- 560- 560- 560- 560- 560- 560- 560- 560- 560-\n";
+		PlayFile("TwoFuses", empty + "110R 560- 132- 142H 132- 560- 560- 560- 560- 560-\n" + empty + empty
+			+ "560- 560- 560- 560- 560- 560- 121- 151H 121- 560-\n" + empty
+			+ "560- 560- 560- 560- 560- 560- 121- 560- 560- 110R\n"
+			+ "110R 560- 133- 143H 133- 560- 560- 560- 560- 560-\n" + empty + empty);
+		manager.GetComponent<CreateGridScript>().particleEffectActivation.AddComponent<Counted>();
+		foreach(string drag in new[] { "0,1 0,2 1,2 2,2 2,1", "0,7 0,8 1,8 2,8 2,7", "4,1 5,1 5,2 5,3 5,4 6,4", "4,7 5,7 5,6 6,6", "8,4 8,5 9,5 9,6" }) {
+			Player.Drag(drag);
+		}
+		Engine.Step();
+		Assert.True(Connector(7, 4).correctlyWired);
+		Counted.live = 0;
+		Engine.Step();
+		Assert.Equal(2, Counted.live);	//the lamp's particle and its prefab
 	}
 	
 	[Fact]
