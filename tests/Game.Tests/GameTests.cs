@@ -41,7 +41,7 @@ public class GameTests {
 	}
 	
 	// A level of the test's own, the only one in the list; no file is written when text is null.
-	void PlayFile(string levelName, string text) {
+	void PlayFile(string levelName, string text, params string[] drags) {
 		if(text != null) {
 			File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "Resources", levelName + ".txt"), text);
 		}
@@ -50,7 +50,7 @@ public class GameTests {
 		level.AddComponent<LevelScript>().levelName = levelName;
 		LevelContainerScript.levelList = new List<GameObject> { level };
 		ContainerClass.sessionStarted = true;
-		Play(1);
+		Play(1, drags);
 	}
 	
 	// Counts the live copies of the object it is put on, the original included, in each frame.
@@ -144,11 +144,10 @@ public class GameTests {
 		PlayFile("TwoFuses", empty + "110R 560- 132- 142H 132- 560- 560- 560- 560- 560-\n" + empty + empty
 			+ "560- 560- 560- 560- 560- 560- 121- 151H 121- 560-\n" + empty
 			+ "560- 560- 560- 560- 560- 560- 121- 560- 560- 110R\n"
-			+ "110R 560- 133- 143H 133- 560- 560- 560- 560- 560-\n" + empty + empty);
+			+ "110R 560- 133- 143H 133- 560- 560- 560- 560- 560-\n" + empty + empty,
+			"0,1 0,2 1,2 2,2 2,1", "0,7 0,8 1,8 2,8 2,7", "4,1 5,1 5,2 5,3 5,4 6,4", "4,7 5,7 5,6 6,6");
 		manager.GetComponent<CreateGridScript>().particleEffectActivation.AddComponent<Counted>();
-		foreach(string drag in new[] { "0,1 0,2 1,2 2,2 2,1", "0,7 0,8 1,8 2,8 2,7", "4,1 5,1 5,2 5,3 5,4 6,4", "4,7 5,7 5,6 6,6", "8,4 8,5 9,5 9,6" }) {
-			Player.Drag(drag);
-		}
+		Player.Drag("8,4 8,5 9,5 9,6");	//the lamp's CPU wire, with both fuses lit
 		Engine.Step();
 		Assert.True(Connector(7, 4).correctlyWired);
 		Counted.live = 0;
