@@ -8,15 +8,15 @@ using System.Collections.Generic;
 public class ConnectionObjectScript : MonoBehaviour {
 	// Class variables
 	public int type;	 					//1=receiver 2=yeller high 3=yeller low
-	public int color;						//1=blue 2=orange 3=green 4=red 5=purple
+	public int color;						//1=blue 2=green 3=red 4=yellow, as GameManager.colors
 	public int groupNumber;					//Group number needs to be the same only for receiver and one side of purple
 	public GameObject otherConnectorObject;	//the object to which it is connected
 	public bool firstConnection;			//bool variable to check first connection of color
 	public bool secondConnection;			//bool varialbe to check second connection of color
 	public bool connected;					//bool variable to check if connector is connected to another pole
 	public bool correctlyWired;				//bool variable for checking if all poles are wired together
-	private bool resultVar;
-	private bool resultVar2;
+	private bool firstConnectionFound;
+	private bool secondConnectionFound;
 
 	//particlerelated
 
@@ -47,8 +47,8 @@ public class ConnectionObjectScript : MonoBehaviour {
 		correctlyWired = false;	//Not wired in the start
 		firstConnection = false;	//No first connection set in the start
 		secondConnection = false;	//  No second connection set in the start
-		resultVar = false;		//resultVar for searching first connection
-		resultVar2 = false;				//resultVar for searching second connection
+		firstConnectionFound = false;		//for searching first connection
+		secondConnectionFound = false;				//for searching second connection
 		
 		GetComponent<AudioSource>().clip = activateSound;	//setting activate sound
 	}
@@ -237,20 +237,20 @@ public class ConnectionObjectScript : MonoBehaviour {
 	void checkFirstAndSecondConnection()
 	{//foreach nodescript from connected to go find first connection
 		// A match breaks out with true and a disconnected node sets false. With an empty list, or
-		// all nodes connected but none matching, resultVar keeps last frame's value.
+		// all nodes connected but none matching, firstConnectionFound keeps last frame's value.
 		foreach(NodeScript node in connectLists)
 		{
 			if(node.connected)
 			{
 				if(node.connectedToGameObject.GetComponent<NodeScript>().type == 1)
 				{
-					resultVar = true;
+					firstConnectionFound = true;
 					break;
 				}
 			}
 			else
 			{
-				resultVar = false;
+				firstConnectionFound = false;
 			}
 		}
 		
@@ -262,26 +262,26 @@ public class ConnectionObjectScript : MonoBehaviour {
 				if((this.type == 2 && node.connectedToGameObject.GetComponent<NodeScript>().type == 3) || (this.type == 3 && node.connectedToGameObject.GetComponent<NodeScript>().type == 2))
 				{
 					//find second node
-					resultVar2 = true;
+					secondConnectionFound = true;
 					break;
 				}
 			}
 			else
 			{
-				resultVar2 = false;
+				secondConnectionFound = false;
 			}
 		}
 		
 		// Clearing correctlyWired here lets checkForDisconnection remove the particle in the same
 		// frame.
-		if(resultVar == false)
+		if(firstConnectionFound == false)
 		{
 			//ifwe dont find result reset variables
 			firstConnection = false;
 			correctlyWired = false;
 			connected = false;
 		}
-		if(resultVar2 == false)
+		if(secondConnectionFound == false)
 		{
 			//ifwe dont find result reset variables
 			secondConnection = false;
