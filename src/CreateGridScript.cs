@@ -65,7 +65,7 @@ public class CreateGridScript : MonoBehaviour {
 		gridLengthY = 10;		
 	}
 	
-	//for as long as node variables (like type, C, rotation) are still public and you can write on them it will work just fine
+	//for as long as node variables (like type, colour, rotation) are still public and you can write on them it will work just fine
 	public void createSquare(int x, int y, int squareColor, int type, int groupNumber, char rotation) {
 		// Needs createGrid first; x must be in 0..gridLengthX-1 and y in 0..gridLengthY-1 or the
 		// GridArray writes throw. Each call overwrites whatever the cell held.
@@ -84,18 +84,18 @@ public class CreateGridScript : MonoBehaviour {
 			
 			newSquare_instance.tag = "colourNode";
 			
-			newSquare_instance.AddComponent("NodeScript");		//pass type, C, etc. for the node
+			newSquare_instance.AddComponent("NodeScript");		//pass type, colour, etc. for the node
 			newSquare_instance.GetComponent<NodeScript>().type = type;
 			newSquare_instance.GetComponent<NodeScript>().color = squareColor;
 			newSquare_instance.GetComponent<NodeScript>().groupNumber = groupNumber;
 			
-			if(squareColor == 1) {	//blue C
+			if(squareColor == 1) {	//blue colour
 				newGraphics_instance.renderer.material.mainTexture = blueNodeTexture;
-			} else if(squareColor == 3) {	//red C
+			} else if(squareColor == 3) {	//red colour
 				newGraphics_instance.renderer.material.mainTexture = RedNodeTexture;
-			} else if(squareColor == 2) {	//green C
+			} else if(squareColor == 2) {	//green colour
 				newGraphics_instance.renderer.material.mainTexture = greenNodeTexture;
-			} else if(squareColor == 4) {	//yellow C
+			} else if(squareColor == 4) {	//yellow colour
 				newGraphics_instance.renderer.material.mainTexture = yellowNodeTexture;
 			}
 			
