@@ -156,8 +156,8 @@ public class GameManager : MonoBehaviour {
 				// A connector can gather several nodes; a node matching none keeps
 				// connectorGameObject unset, and one matching several keeps the last.
 				if(connector.color == node.color && connector.type == node.type && connector.groupNumber == node.groupNumber) {
-					connector.connectLists.Add(nodesList[j].transform.GetComponent<NodeScript>());
-					nodesList[j].GetComponent<NodeScript>().connectorGameObject = activationObjectList[i];
+					connector.connectLists.Add(node);
+					node.connectorGameObject = activationObjectList[i];
 				}
 			}
 		}
